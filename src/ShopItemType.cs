@@ -1,0 +1,7 @@
+public enum ShopItemType
+{
+    cap,
+    snickers,
+    life,
+    shield
+}
