@@ -24,9 +24,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
     }
 
-    public class Behaviour : Component { }
-
-    public class MonoBehaviour : Behaviour { }
+    public class MonoBehaviour : Component { }
 
     public class GameObject : Object
     {
@@ -86,7 +84,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class Image : Behaviour
+    public class Image : Component
     {
         public Sprite sprite;
     }
