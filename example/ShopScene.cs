@@ -84,7 +84,7 @@ public static class ShopScene
         if (shop == null) return "the shop is closed";
         return $"preview {Shown(shop.ItemPreview)}, text {Shown(shop.TextItemPreview)}, " +
             $"locked text {Shown(shop.LockedTextPreview)}, life {Shown(shop.LifePreview)}\nitems " +
-            string.Join(" ", Enumerable.Range(0, 24).Select(id => id + ":" + Item(id).ShopItem.sprite.name));
+            string.Join(" ", Object.FindObjectsOfType<MagazinItem>().Select(i => i.itemId + ":" + i.ShopItem.sprite.name));
     }
 
     private static string Shown(GameObject image) =>
