@@ -71,11 +71,11 @@ public class Magaz : MonoBehaviour
 
             if (SelectedBottomItem.itemId == 14)
             {
-                ItemPreview.GetComponent<UnityEngine.UI.Image>().sprite = PreviewSpritesList[(int)SelectedTopItem.itemId];
+                ItemPreview.GetComponent<UnityEngine.UI.Image>().sprite = PreviewSpritesList[SelectedTopItem.itemId];
             }
             else if (SelectedTopItem.itemId == 0 || SelectedTopItem.itemId == 1)
             {
-                ItemPreview.GetComponent<UnityEngine.UI.Image>().sprite = PreviewSpritesList[(int)SelectedBottomItem.itemId];
+                ItemPreview.GetComponent<UnityEngine.UI.Image>().sprite = PreviewSpritesList[SelectedBottomItem.itemId];
             }
             else if (SelectedBottomItem != null && SelectedTopItem != null)
             {
@@ -91,18 +91,18 @@ public class Magaz : MonoBehaviour
         }
         if (item.ItemType == ShopItemType.cap && SelectedTopItem == null)
         {
-            ItemPreview.GetComponent<UnityEngine.UI.Image>().sprite = PreviewSpritesList[(int)SelectedBottomItem.itemId];
+            ItemPreview.GetComponent<UnityEngine.UI.Image>().sprite = PreviewSpritesList[SelectedBottomItem.itemId];
             return;
         }
 
         if (item.ItemType == ShopItemType.snickers && SelectedBottomItem == null)
         {
-            ItemPreview.GetComponent<UnityEngine.UI.Image>().sprite = PreviewSpritesList[(int)SelectedTopItem.itemId];
+            ItemPreview.GetComponent<UnityEngine.UI.Image>().sprite = PreviewSpritesList[SelectedTopItem.itemId];
             return;
         }
 
       
-        ItemPreview.GetComponent<UnityEngine.UI.Image>().sprite = PreviewSpritesList[(int)item.itemId];
+        ItemPreview.GetComponent<UnityEngine.UI.Image>().sprite = PreviewSpritesList[item.itemId];
     }
 
     private void SetCombinationPreview()
