@@ -11,9 +11,9 @@ public class IAPModale : MonoBehaviour
 
     public void Buy1()
     {
-        bool isPurhased = PlayerPrefs.GetInt(Constants.ShopItem + shop.ShopItemId, 0) == 0 ? false : true;
+        bool isPurchased = PlayerPrefs.GetInt(Constants.ShopItem + shop.ShopItemId, 0) == 0 ? false : true;
 
-        if (!isPurhased)
+        if (!isPurchased)
         {
             if (shop.CurrentShopItem.isUnlocked)
             {
